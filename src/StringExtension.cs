@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public static class StringExtension {
+
+    /// <summary>
+    /// Splits on the whole string and keeps empty entries, so "a,,b" split by "," gives three
+    /// parts.
+    /// </summary>
+    public static string[] StrSplit(this string selfStr, string splitStr)
+    {
+        string[] spritStr = { splitStr };
+        return selfStr.Split(spritStr, System.StringSplitOptions.None);
+    }
+
+    // パスの置換: 絶対パス ⇒ Assets/
+    public static string AbsoluteToAssetsPath(this string self)
+    {
+        // Backslashes become forward slashes first so that Application.dataPath can match.
+        return self.Replace("\\", "/").Replace(Application.dataPath, "Assets");
+    }
+
+    // パスの置換: Assets/ ⇒ 絶対パス
+    public static string AssetsToAbsolutePath(this string self)
+    {
+        // Replaces every "Assets" in the string, not only a leading one.
+        return self.Replace("Assets", Application.dataPath).Replace("/", @"\");
+    }
+
+}
