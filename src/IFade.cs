@@ -1,0 +1,4 @@
+public interface IFade
+{
+	float Range { get; set; }
+}

@@ -1,0 +1,4 @@
+public abstract class SceneParam
+{
+	public abstract string SceneName { get; }
+}
