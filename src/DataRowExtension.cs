@@ -29,8 +29,8 @@ public static class DataRowExtension
         if (row.Table.Columns.IndexOf(colName) == -1) return 0f;
 
         float ret;
-        // Parses with the current culture, so the decimal separator depends on the machine.
-        if (float.TryParse(row[colName].ToString(), out ret) == false) return 0f;
+        // Parses culture-independently, so the decimal separator is always a dot.
+        if (float.TryParse(row[colName].ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ret) == false) return 0f;
 
         return ret;
     }

@@ -22,8 +22,8 @@ public static class StringExtension {
     // パスの置換: Assets/ ⇒ 絶対パス
     public static string AssetsToAbsolutePath(this string self)
     {
-        // Replaces every "Assets" in the string, not only a leading one.
-        return self.Replace("Assets", Application.dataPath).Replace("/", @"\");
+        // Only a leading "Assets" is replaced.
+        return (self.StartsWith("Assets") ? Application.dataPath + self.Substring("Assets".Length) : self).Replace("/", @"\");
     }
 
 }

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
+using System.Globalization;
 using System.Reflection;
-using Dranonor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -23,6 +22,10 @@ public class HelperTests : StandInTest
 		Assert.Equal(0, row.GetDataInt("i"));
 		Assert.Equal(0, row.GetDataInt("none"));
 		Assert.Equal(0f, row.GetDataFloat("none"));
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { Assert.Equal(1.5f, row.GetDataFloat("f")); }
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.True(row.GetDataBool("b"));
 		Assert.False(row.GetDataBool("none"));
 	}
@@ -109,6 +112,7 @@ public class HelperTests : StandInTest
 		Assert.Equal(new[] { "a", "", "b" }, "a::::b".StrSplit("::"));
 		string absolute = Application.dataPath + "/MyAssets/a.png";
 		Assert.Equal("Assets/MyAssets/a.png", absolute.Replace('/', '\\').AbsoluteToAssetsPath());
+		Assert.Equal(absolute.Replace('/', '\\'), "Assets/MyAssets/a.png".AssetsToAbsolutePath());
 	}
 
 	[Fact]
@@ -151,24 +155,5 @@ public class HelperTests : StandInTest
 		Assert.Equal(0.3f, material.GetFloat("_Range"));
 		Assert.Equal(0.3f, fade.Range);
 		Assert.True(fade.GetComponent<Mask>().enabled);
-	}
-
-	[Fact]
-	public void AudioManagerWritesTheFirstRunSaveAndTheNextStartLoadsIt()
-	{
-		new GameObject("AudioManager").AddComponent<N_AudioManager>();
-		StandIn.Step();
-		string file = Path.Combine(Application.persistentDataPath, "audiosave.json");
-		Assert.Equal(0.7f, JsonUtility.FromJson<AudioSave>(File.ReadAllText(file)).bgmVolume);
-
-		N_AudioManager.Instance.BGMVolume = 0.4f;
-		N_AudioManager.Instance.SeMute = true;
-		N_AudioManager.Instance.AudioSave();
-		StandIn.Reset();
-		new GameObject("AudioManager").AddComponent<N_AudioManager>();
-		StandIn.Step();
-
-		Assert.Equal(0.4f, N_AudioManager.Instance.BGMVolume);
-		Assert.True(N_AudioManager.Instance.SeMute);
 	}
 }

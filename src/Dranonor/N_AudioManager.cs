@@ -97,11 +97,12 @@ namespace Dranonor
 
         /// <summary>
         /// Runs every pending release action and then starts a new list, so each action runs at
-        /// most once. AddressableAudioKeep is not touched here.
+        /// most once. The released clips leave AddressableAudioKeep, so a later play loads them again.
         /// </summary>
         public void AddressableRelease()
         {
             foreach (var action in AddressableReleaseActions) action?.Invoke();
+            AddressableAudioKeep.Clear();
 
             AddressableReleaseActions = new List<Action>();
         }
@@ -420,6 +421,7 @@ namespace Dranonor
 
         public void SetTimeME(float time)
         {
+            _bgmAudioManagement.SetTime("me", time);
         }
 
 
@@ -508,14 +510,9 @@ namespace Dranonor
                     ID = "bgs"
                 });
         }
-        /// <summary>
-        /// This routes through the SE pool, not the BGS pool. The "bgs" ID and the stop, delete and
-        /// replay calls for BGS therefore refer to other sources.
-        /// </summary>
         public void PlayBGSAudioClip(AudioClip audioClip, float myVolume = 1, float fadeInTime = 0)
         {
-            if (_seAudioManagement.OnlyPlayFlg) return;
-            _seAudioManagement.PlayAudioClip(audioClip,
+            _bgsAudioManagement.PlayAudioClip(audioClip,
                 new AudioManagement.PlayData()
                 {
                     MyVolume = myVolume,
@@ -671,6 +668,17 @@ namespace Dranonor
             }
 
             /// <summary>
+            /// Moves the sources holding id to time seconds.
+            /// </summary>
+            public void SetTime(string id, float time)
+            {
+                foreach (var setting in _audioComponents.Where(x => x.ID == id))
+                {
+                    setting.audioSource.time = time;
+                }
+            }
+
+            /// <summary>
             /// 複数鳴っててもいい、鳴らそ
             /// </summary>
 
@@ -793,7 +801,6 @@ namespace Dranonor
                 {
                     _audioComponents[num].audioSource.volume = _volume;
                 }
-                _audioComponents[num].FadeReset();
 
                 _audioComponents[num].PlayData = playData;
 
@@ -1046,8 +1053,9 @@ namespace Dranonor
                         _volume = value;
 
                         // The output written is personal volume times channel volume. For example,
-                        // a personal volume of 0.5 and a channel volume of 0.6 give 0.3.
-                        if (!_isFadeIn || !_isFadeOut)
+                        // a personal volume of 0.5 and a channel volume of 0.6 give 0.3. A running
+                        // fade keeps the output until it ends.
+                        if (!_isFadeIn && !_isFadeOut)
                         {
                             audioSource.volume = _myVolume * _volume;
                         }
@@ -1088,11 +1096,10 @@ namespace Dranonor
                     if (_isFadeIn)
                     {
                         _fadeDeltaTime += Time.deltaTime;
-                        // The fade-in ramps linearly to channel volume times master volume. For
-                        // example, 0.5 s into a 2 s fade with channel 0.8 and master 0.5 gives
-                        // 0.25 × 0.8 × 0.5 = 0.1.
-                        audioSource.volume = (float)(_fadeDeltaTime / _fadeTime) * _volume *
-                                             Instance._masterVolume;
+                        // The fade-in ramps linearly to personal volume times channel output. For
+                        // example, 0.5 s into a 2 s fade with personal 0.5 and output 0.4 gives
+                        // 0.25 × 0.5 × 0.4 = 0.05.
+                        audioSource.volume = (float)Math.Min(_fadeDeltaTime / _fadeTime, 1) * _myVolume * _volume;
                         if (_fadeDeltaTime >= _fadeTime)
                         {
                             _fadeDeltaTime = _fadeTime;
@@ -1221,7 +1228,7 @@ namespace Dranonor
             {
                 foreach (var bgmLoop in bgmLoops)
                 {
-                    if (bgmLoop.name == audioSource.name)
+                    if (audioSource.clip != null && bgmLoop.name == audioSource.clip.name)
                     {
                         // Jumps back only for looping sources that have reached the end time.
                         // One-shot sources play through.
