@@ -16,7 +16,7 @@ namespace UnityEngine.AddressableAssets
 
 		public static AsyncOperationHandle<IList<IResourceLocation>> LoadResourceLocationsAsync(object key, Type type = null) =>
 			new AsyncOperationHandle<IList<IResourceLocation>>(() =>
-				AssetFiles.Find(RuntimePath, key.ToString()).Select(file => (IResourceLocation)new Location(file)).ToList());
+				AssetFiles.Find(RuntimePath, key.ToString()).Select(file => (IResourceLocation)new Location()).ToList());
 
 		public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key) =>
 			new AsyncOperationHandle<TObject>(() => (TObject)(object)AssetFiles.Load(RuntimePath, key.ToString(), typeof(TObject)));
@@ -26,21 +26,13 @@ namespace UnityEngine.AddressableAssets
 			if (handle.Result is Object asset) AssetFiles.Unload(asset);
 		}
 
-		sealed class Location : IResourceLocation
-		{
-			public Location(string internalId) => InternalId = internalId;
-
-			public string InternalId { get; }
-		}
+		sealed class Location : IResourceLocation { }
 	}
 }
 
 namespace UnityEngine.ResourceManagement.ResourceLocations
 {
-	public interface IResourceLocation
-	{
-		string InternalId { get; }
-	}
+	public interface IResourceLocation { }
 }
 
 namespace UnityEngine.ResourceManagement.AsyncOperations

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
 
 	public struct Navigation
 	{
-		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		public enum Mode { Explicit = 4 }
 
 		public Mode mode { get; set; }
 
@@ -116,7 +116,7 @@ namespace UnityEngine.EventSystems
 	/// <summary>The last one added is current (Unity: the enabled one).</summary>
 	public class EventSystem : MonoBehaviour
 	{
-		public static EventSystem current { get; set; }
+		public static EventSystem current { get; private set; }
 
 		public GameObject currentSelectedGameObject { get; private set; }
 
