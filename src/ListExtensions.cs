@@ -130,7 +130,7 @@ public static class ListExtensions
                     if (selList[vertical].Count > 1)
 						navigation.selectOnRight = selList[vertical][horizontal + 1];
 				}
-				else if (horizontal == selList[vertical].Count - 1)
+				if (horizontal == selList[vertical].Count - 1)
 				{
 					if (param.SideLoop)
 						navigation.selectOnRight = selList[vertical][0];
@@ -138,9 +138,10 @@ public static class ListExtensions
                     if (param.RightSelectable != null)
                         navigation.selectOnRight = param.RightSelectable;
 
-                    navigation.selectOnLeft = selList[vertical][horizontal - 1];
+                    if (horizontal > 0)
+                        navigation.selectOnLeft = selList[vertical][horizontal - 1];
 				}
-				else
+				else if (horizontal > 0)
 				{
 					navigation.selectOnLeft = selList[vertical][horizontal - 1];
 					navigation.selectOnRight = selList[vertical][horizontal + 1];

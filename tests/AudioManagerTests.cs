@@ -51,6 +51,11 @@ public class AudioManagerTests : StandInTest
 
 		Frames(3, 0.25f);
 		Assert.Equal(0.245f, bgm.volume, 4);
+
+		m_Audio.PlayBGM(Clip, new N_AudioManager.BgmData { FadeInTime = 1 });
+		Frames(2, 0.25f);
+		Assert.Equal(0.1225f, bgm.volume, 4);
+		Assert.Equal(0.245f, Playing("BgmManager").Single(s => s != bgm).volume, 4);
 	}
 
 	[Fact]
@@ -136,6 +141,10 @@ public class AudioManagerTests : StandInTest
 
 		m_Audio.StopVoice();
 		Assert.Empty(Playing("VoiceManager"));
+
+		for (int i = 0; i < 8; i++) m_Audio.PlayVoice(Clip, "extra" + i);
+		m_Audio.PlayVoice(Clip, "hero", true);
+		Assert.True(hero.isPlaying);
 	}
 
 	[Fact]

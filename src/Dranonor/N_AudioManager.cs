@@ -708,7 +708,7 @@ namespace Dranonor
                                     // The clip is cached under its path. Later plays of the same
                                     // path then skip the async load, and its release action is
                                     // queued for AddressableRelease.
-                                    Instance.AddressableAudioKeep.Add(resoucesPath, result);
+                                    Instance.AddressableAudioKeep[resoucesPath] = result;
                                     Instance.AddressableReleaseActions.Add(data.releaseAction);
                                 },
                                 () =>
@@ -749,9 +749,9 @@ namespace Dranonor
 
 
                 // Round-robin search for a slot without an ID. Sources that hold an ID (BGM, BGS,
-                // named voices) are never picked as free slots, although ID-less SE may overwrite
-                // each other.
-                while (_audioComponents[_counter].ID != "")
+                // named voices) are not picked as free slots while an ID-less one is left, although
+                // ID-less SE may overwrite each other. After one round the counter's slot is taken.
+                for (int i = 0; i < _audioComponents.Count && _audioComponents[_counter].ID != ""; i++)
                 {
                     _counter++;
 
@@ -1014,6 +1014,9 @@ namespace Dranonor
 
                     if (!id)
                     {
+                        // The ID is freed at once, so a new play with it takes another slot
+                        // while this one fades out.
+                        setting.ID = "";
                         //停止時フラグをオンに
                         if (delData.fadeOutTime != 0)
                         {
