@@ -649,13 +649,13 @@ namespace Dranonor
 
             public GameObject gameObject { get; }
 
-            public AudioManagement(GameObject gameObject, int souceCount)
+            public AudioManagement(GameObject gameObject, int sourceCount)
             {
                 this.gameObject = gameObject;
 
                 _audioComponents = new List<AudioComponent>();
 
-                for (var i = 0; i < souceCount; i++)
+                for (var i = 0; i < sourceCount; i++)
                 {
                     var setting = new AudioComponent(gameObject.AddComponent<AudioSource>());
                     _audioComponents.Add(setting);
@@ -688,38 +688,38 @@ namespace Dranonor
             /// load, then an async addressable load. In the last case the sound starts only when
             /// loading finishes, possibly frames later.
             /// </summary>
-            public void Play(string resoucesPath, PlayData playData )
+            public void Play(string resourcesPath, PlayData playData )
             {
-                AudioClip audioClip = Resources.Load(resoucesPath, typeof(AudioClip)) as AudioClip;
+                AudioClip audioClip = Resources.Load(resourcesPath, typeof(AudioClip)) as AudioClip;
                 if (audioClip == null)
                 {
-                    if (Instance.AddressableAudioKeep.ContainsKey(resoucesPath))
+                    if (Instance.AddressableAudioKeep.ContainsKey(resourcesPath))
                     {
-                        PlayAudioClip(Instance.AddressableAudioKeep[resoucesPath] , playData);
+                        PlayAudioClip(Instance.AddressableAudioKeep[resourcesPath] , playData);
                     }
                     else
                     {
-                        if (AddressableAsset.Exist(resoucesPath))
+                        if (AddressableAsset.Exist(resourcesPath))
                         {
-                            AddressableAsset<AudioClip>.LoadAsync(resoucesPath,
+                            AddressableAsset<AudioClip>.LoadAsync(resourcesPath,
                                 (result, data) =>
                                 {
                                     PlayAudioClip(result, playData);
                                     // The clip is cached under its path. Later plays of the same
                                     // path then skip the async load, and its release action is
                                     // queued for AddressableRelease.
-                                    Instance.AddressableAudioKeep[resoucesPath] = result;
+                                    Instance.AddressableAudioKeep[resourcesPath] = result;
                                     Instance.AddressableReleaseActions.Add(data.releaseAction);
                                 },
                                 () =>
                                 {
-                                    Debug.Log("AudioPlay：再生失敗:" + resoucesPath);
+                                    Debug.Log("AudioPlay：再生失敗:" + resourcesPath);
                                 }
                                 );
                         }
                         else
                         {
-                            Debug.Log("該当ファイルが存在しません：再生失敗:" + resoucesPath);
+                            Debug.Log("該当ファイルが存在しません：再生失敗:" + resourcesPath);
                         }
                     }
                 }
@@ -851,13 +851,13 @@ namespace Dranonor
             {
                 foreach (var setting in _audioComponents)
                 {
-                    bool id = false;
+                    bool otherId = false;
                     if (rePlayData.ID != "")
                     {
-                        id = setting.ID != rePlayData.ID;
+                        otherId = setting.ID != rePlayData.ID;
                     }
 
-                    if (!id)
+                    if (!otherId)
                     {
                         if (!setting.IsFadeIn && !setting.IsFadeOut)
                         {
@@ -887,11 +887,11 @@ namespace Dranonor
             {
                 if (id == "") return;
 
-                var audioSender = _audioComponents.FirstOrDefault(x => x.ID == id);
+                var audioComponent = _audioComponents.FirstOrDefault(x => x.ID == id);
 
-                if (audioSender != null)
+                if (audioComponent != null)
                 {
-                    _saveAudioData = new SaveAudioData(audioSender);
+                    _saveAudioData = new SaveAudioData(audioComponent);
                 }
                 else
                 {
@@ -976,13 +976,13 @@ namespace Dranonor
             {
                 foreach (var setting in _audioComponents)
                 {
-                    bool id = false;
+                    bool otherId = false;
                     if (stopData.ID != "")
                     {
-                        id = setting.ID != stopData.ID;
+                        otherId = setting.ID != stopData.ID;
                     }
 
-                    if (!id)
+                    if (!otherId)
                     {
                         if (stopData.fadeOutTime != 0)
                         {
@@ -1006,13 +1006,13 @@ namespace Dranonor
             {
                 foreach (var setting in _audioComponents)
                 {
-                    bool id = false;
+                    bool otherId = false;
                     if (delData.ID != "")
                     {
-                        id = setting.ID != delData.ID;
+                        otherId = setting.ID != delData.ID;
                     }
 
-                    if (!id)
+                    if (!otherId)
                     {
                         // The ID is freed at once, so a new play with it takes another slot
                         // while this one fades out.
@@ -1192,7 +1192,7 @@ namespace Dranonor
                     _fadeOutStartVolume = audioSource.volume;
                 }
 
-                public bool isFihished
+                public bool isFinished
                 {
                     // True only when the source is stopped and positioned at the start.
                     get { return audioSource.time == 0f && !audioSource.isPlaying; }
