@@ -39,7 +39,7 @@ public class MainSceneBase : SceneBase<MainSceneBase.Param>
 	PhaseManager m_phase;
 	IEnumerator m_phaseUpdate;
 
-	Script.Main.Phase.MainPhase m_mainPhase;
+	MainPhase m_mainPhase;
 
 	public override IEnumerator Apply(Param param)
 	{
@@ -81,12 +81,10 @@ public class MainSceneBase : SceneBase<MainSceneBase.Param>
 
 			if (uiButtons[i].gameObject.activeSelf)
 			{
-				var clip = Resources.Load("Movie/Movie_" + (i+1)) as VideoClip;
-				m_videoClips[i] = clip;
+				m_videoClips[i] = Resources.Load("Movie/Movie_" + (i+1)) as VideoClip;
 				videoPlayers[i].clip = m_videoClips[i];
 
-				VideoClip endClip = (VideoClip)Resources.Load("Movie/Movie_End_" + (i + 1));
-				m_videoEndClips[i] = endClip;
+				m_videoEndClips[i] = (VideoClip)Resources.Load("Movie/Movie_End_" + (i + 1));
 
 				// Copy of i so each listener plays its own index rather than the loop's final
 				// value.
