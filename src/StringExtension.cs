@@ -8,8 +8,7 @@ public static class StringExtension {
     /// </summary>
     public static string[] StrSplit(this string selfStr, string splitStr)
     {
-        string[] spritStr = { splitStr };
-        return selfStr.Split(spritStr, System.StringSplitOptions.None);
+        return selfStr.Split(new[] { splitStr }, System.StringSplitOptions.None);
     }
 
     // パスの置換: 絶対パス ⇒ Assets/

@@ -24,7 +24,7 @@ public static class Vector2Extensions {
         }
 
         //スティックの入力角度
-        double rad = N_Vecter2.GetRad(new Vector2(0, 0), new Vector2(self.x, self.y)) * 180 / Math.PI;
+        double rad = N_Vecter2.GetRad(Vector2.zero, self) * 180 / Math.PI;
 
         if (rad > 90 - 入力角度 && rad < 90 + 入力角度)
         {
@@ -43,7 +43,7 @@ public static class Vector2Extensions {
         }
 
         //スティックの入力角度
-        double rad = N_Vecter2.GetRad(new Vector2(0, 0), new Vector2(self.x, self.y)) * 180 / Math.PI;
+        double rad = N_Vecter2.GetRad(Vector2.zero, self) * 180 / Math.PI;
 
         if (rad > 0 - 入力角度 && rad < 0 + 入力角度)
         {
@@ -62,7 +62,7 @@ public static class Vector2Extensions {
         }
 
         //スティックの入力角度
-        double rad = N_Vecter2.GetRad(new Vector2(0, 0), new Vector2(self.x, self.y)) * 180 / Math.PI;
+        double rad = N_Vecter2.GetRad(Vector2.zero, self) * 180 / Math.PI;
 
         // Down is strictly within 入力角度 of -90, so -120 to -60 with the default.
         if (rad > -90 - 入力角度 && rad < -90 + 入力角度)
@@ -82,7 +82,7 @@ public static class Vector2Extensions {
         }
 
         //スティックの入力角度
-        double rad = N_Vecter2.GetRad(new Vector2(0, 0), new Vector2(self.x, self.y)) * 180 / Math.PI;
+        double rad = N_Vecter2.GetRad(Vector2.zero, self) * 180 / Math.PI;
 
         // Left straddles ±180, so the test uses OR: above 150 or below -150 with the default.
         if (rad > 180 - 入力角度 || rad < -180 + 入力角度)

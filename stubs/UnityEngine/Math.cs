@@ -9,6 +9,8 @@ namespace UnityEngine
 
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
+		public static Vector2 zero => new Vector2();
+
 		public float this[int index] => index == 0 ? x : y;
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
